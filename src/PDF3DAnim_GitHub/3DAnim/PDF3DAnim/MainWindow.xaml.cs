@@ -148,7 +148,18 @@ namespace PDF3DAnim
                 Console.WriteLine("Open file = " + dlg.FileName);
                 xmlFile = dlg.FileName;
 
-                stateFile = XElement.Load(xmlFile);
+                try
+                {
+                    stateFile = XElement.Load(xmlFile);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Error cannot load state file.");
+                    Console.WriteLine(ex);
+                    //Keep the state file loaded before, whose path StateText shows.
+                    xmlFile = stateFile == null ? null : StateText.Text;
+                    return;
+                }
 
                 xmlDir = Path.GetDirectoryName(xmlFile);
 
@@ -224,7 +235,15 @@ namespace PDF3DAnim
             String argStr = @" -state " + "\"" + tmpFile;
 
             Console.WriteLine(pathTohelp);
-            Process.Start(pathTohelp, argStr).WaitForExit();
+            try
+            {
+                Process.Start(pathTohelp, argStr).WaitForExit();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Error cannot run ReportGen.");
+                Console.WriteLine(ex);
+            }
 
             //Now delete a temporary file.
             FileInfo fi = new FileInfo(tmpFile);
