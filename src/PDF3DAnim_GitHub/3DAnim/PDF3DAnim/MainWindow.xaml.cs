@@ -231,13 +231,13 @@ namespace PDF3DAnim
             }
 
             //exec ReportGen.exe
-            string pathTohelp = "C:\\Program Files\\PDF3DReportGen\\PDF3DReportGen.exe";
+            string pathToReportGen = "C:\\Program Files\\PDF3DReportGen\\PDF3DReportGen.exe";
             String argStr = @" -state " + "\"" + tmpFile;
 
-            Console.WriteLine(pathTohelp);
+            Console.WriteLine(pathToReportGen);
             try
             {
-                Process.Start(pathTohelp, argStr).WaitForExit();
+                Process.Start(pathToReportGen, argStr).WaitForExit();
             }
             catch (Exception ex)
             {
