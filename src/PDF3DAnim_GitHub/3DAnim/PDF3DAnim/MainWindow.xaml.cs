@@ -146,20 +146,18 @@ namespace PDF3DAnim
             if (dlg.ShowDialog() == true)
             {
                 Console.WriteLine("Open file = " + dlg.FileName);
-                xmlFile = dlg.FileName;
 
                 try
                 {
-                    stateFile = XElement.Load(xmlFile);
+                    stateFile = XElement.Load(dlg.FileName);
                 }
                 catch (Exception ex)
                 {
                     MessageBox.Show("Error cannot load state file.");
                     Console.WriteLine(ex);
-                    //Keep the state file loaded before, whose path StateText shows.
-                    xmlFile = stateFile == null ? null : StateText.Text;
                     return;
                 }
+                xmlFile = dlg.FileName;
 
                 xmlDir = Path.GetDirectoryName(xmlFile);
 
